@@ -625,9 +625,9 @@ public class RoleController : MonoBehaviour
             case RoleAniState.STAND:
                 // Control comes back on for every role except a follower.
                 _IsControll = (_RoleType == RoleType.FOLLOWPLAYER) == false;
-                // STAND and RUN do not cut short a jump that is starting or a landing clip that is
-                // playing.
-                if (_RoleAniState != RoleAniState.JUMP_BEGGIN && !_RoleAni.IsPlaying("jump_end"))
+                // STAND and RUN do not cut short a jump that is starting, or a falling or landing
+                // clip that is playing.
+                if (_RoleAniState != RoleAniState.JUMP_BEGGIN && !_RoleAni.IsPlaying("jump_down") && !_RoleAni.IsPlaying("jump_end"))
                 {
                     _RoleAni.Play("idle");
                     _RoleAniState = RoleAniState.STAND;
@@ -637,7 +637,7 @@ public class RoleController : MonoBehaviour
                 _IsControll = (_RoleType == RoleType.FOLLOWPLAYER) == false;
                 // Also skipped when run is already playing, so the clip is not restarted every
                 // frame.
-                if (_RoleAniState != RoleAniState.JUMP_BEGGIN && !_RoleAni.IsPlaying("jump_end") && !_RoleAni.IsPlaying("run"))
+                if (_RoleAniState != RoleAniState.JUMP_BEGGIN && !_RoleAni.IsPlaying("jump_down") && !_RoleAni.IsPlaying("jump_end") && !_RoleAni.IsPlaying("run"))
                 {
                     _RoleAni["run"].speed = 2.5f;
                     _RoleAni.Play("run");
