@@ -19,5 +19,6 @@ public class CreatePropManager : MonoBehaviour {
 	}
 
 	void CreateProp() {
+		Instantiate(_PropRes, transform.position, Quaternion.identity);
 	}
 }

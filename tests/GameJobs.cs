@@ -274,6 +274,14 @@ public class GameJobs
 	}
 
 	[Fact]
+	public void ThePropSpawnerMakesAPropAtItselfEachInterval()
+	{
+		StartMain();
+		Run(10.1f);
+		Assert.Equal(2, Engine.Objects.Count(go => go.tag == "Prop" && go.transform.position == new Vector3(-6, 0.5f, 18)));
+	}
+
+	[Fact]
 	public void CreateNewRoleMakesAPlayerRoleThatTakesNoInput()
 	{
 		RoleController player = StartMain();
