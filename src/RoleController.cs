@@ -612,6 +612,7 @@ public class RoleController : MonoBehaviour
         {
             return;
         }
+        Move(Vector3.zero);
     }
 
     /// <summary>

@@ -291,4 +291,27 @@ public class GameJobs
 		Assert.Equal(new Vector3(3, 0, 8), Role(2).transform.position);
 		Assert.True(player.transform.position.x > 2);
 	}
+
+	[Fact]
+	public void AFollowerTurnsToItsTargetAndClosesToItsKeepDistance()
+	{
+		RoleController player = StartMain();
+		RoleController follower = Follower(new Vector3(-6, 0, 10), player);
+		RoleController alone = Follower(new Vector3(-6, 0, 14), null);
+		Run(2);
+		Assert.InRange(Vector3.Distance(follower.transform.position, player.transform.position), follower._AIKeepDis - 0.2f, follower._AIKeepDis);
+		Vector3 toPlayer = player.transform.position - follower.transform.position;
+		Assert.True(Vector3.Dot(follower.transform.forward, toPlayer / Vector3.Distance(toPlayer, Vector3.zero)) > 0.999f);
+		Assert.Equal(RoleAniState.STAND, follower.GetRoleAniState());
+		Assert.Equal(new Vector3(-6, 0, 14), alone.transform.position);
+	}
+
+	static RoleController Follower(Vector3 at, RoleController target)
+	{
+		var go = (GameObject)GameObject.Instantiate(Resources.Load("Roles/Role"), at, Quaternion.identity);
+		RoleController follower = go.GetComponent<RoleController>();
+		follower.InitialRole(RoleType.FOLLOWPLAYER, 9);
+		follower._FollowTarget = target;
+		return follower;
+	}
 }
