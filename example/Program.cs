@@ -5,15 +5,15 @@ using System.Globalization;
 using UnityEngine;
 
 Scenes.Load("Intro");
-for (string line; (line = Console.ReadLine()) != null;)
+for (string line; (line = Console.ReadLine()?.Trim()) != null;)
 {
-	int cut = line.Trim().LastIndexOf(' ');
-	if (cut < 0 || !float.TryParse(line.Trim().Substring(cut + 1), NumberStyles.Float, CultureInfo.InvariantCulture, out float value))
+	int cut = line.LastIndexOf(' ');
+	if (cut < 0 || !float.TryParse(line.Substring(cut + 1), NumberStyles.Float, CultureInfo.InvariantCulture, out float value))
 	{
 		Console.WriteLine("expected NAME VALUE or wait SECONDS: " + line);
 		continue;
 	}
-	string name = line.Trim().Substring(0, cut);
+	string name = line.Substring(0, cut);
 	if (name != "wait")
 	{
 		Engine.SetInput(name, value);
