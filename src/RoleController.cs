@@ -317,8 +317,8 @@ public class RoleController : MonoBehaviour
                     GameLayoutInstance.GetInstance()._RoleRecordPosList.Add(transform.position);
                 }
 
-                // Example: with _Gravity 20 at 60 fps, 0.33 units/s is taken off each frame. The
-                // value is passed to Move as a distance per frame, not scaled by deltaTime.
+                // Example: with _Gravity 20 at 60 fps, 0.33 units/s is taken off each frame. Move
+                // is given this speed times deltaTime.
                 _VerticalSpeed -= _Gravity * Time.deltaTime;
 
                 // Chains jump_begin, then jump_down, then jump_end, each starting only after the
@@ -346,7 +346,7 @@ public class RoleController : MonoBehaviour
     {
         if (_IsUseGravity) {
             // Any rotation times Vector3.zero is zero, so this is a purely vertical move.
-            Vector3 moveDir = transform.rotation * Vector3.zero + new Vector3(0, _VerticalSpeed, 0);
+            Vector3 moveDir = transform.rotation * Vector3.zero + new Vector3(0, _VerticalSpeed * Time.deltaTime, 0);
             _CharacterController.Move(moveDir);
             return;
         }
@@ -404,7 +404,7 @@ public class RoleController : MonoBehaviour
         switch (_RoleType)
         {
             case RoleType.PLAYER:
-                Vector3 moveDir = transform.rotation * input + new Vector3(0, _VerticalSpeed, 0);
+                Vector3 moveDir = transform.rotation * input + new Vector3(0, _VerticalSpeed * Time.deltaTime, 0);
                 _CharacterController.Move(moveDir);
 
                 // Ground is checked after the move, so applyGravity works from last frame's result
@@ -598,7 +598,7 @@ public class RoleController : MonoBehaviour
         // still turns to face the target and updates its animation.
         if (Vector3.Distance(transform.position, _FollowTarget.transform.position) > _AIKeepDis)
         {
-            Vector3 moveDir = transform.rotation * dir + new Vector3(0, _VerticalSpeed, 0);
+            Vector3 moveDir = transform.rotation * dir + new Vector3(0, _VerticalSpeed * Time.deltaTime, 0);
             _CharacterController.Move(moveDir);
         }
     }

@@ -37,11 +37,11 @@ public class SwitchCamera : MonoBehaviour {
                 }
             }
             // The last offset is taken away before a new one is added, so the camera does not
-            // drift with each frame.
+            // drift with each frame; once the shake has ended no new offset is added.
             transform.localPosition -= deltaPos;
             // One instance is made per call and this component is never removed, so it stays on
             // the camera after the shake ends.
-            deltaPos = Random.insideUnitSphere / _shakeRange;
+            deltaPos = _isShake ? Random.insideUnitSphere / _shakeRange : Vector3.zero;
             transform.localPosition += deltaPos;
         }
     }
@@ -60,6 +60,7 @@ public class SwitchCamera : MonoBehaviour {
         yield return new WaitForSeconds(delayTrigger);
         _CallBackShakeCamerOver = overCallBack;
         _continTime = continTime;
+        _shakeRange = 50;
         _isShake = true;
     }
 }

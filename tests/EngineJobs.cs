@@ -72,9 +72,8 @@ public class EngineJobs
 		Assert.NotEqual(shaken, shake.transform.position);
 		Run(0.2f);
 		Assert.True(over);
-		shaken = shake.transform.position;
 		Run(0.2f);
-		Assert.Equal(shaken, shake.transform.position);
+		Assert.Equal(Vector3.zero, shake.transform.position);
 	}
 
 	[Fact]

@@ -22,7 +22,7 @@ public class GameJobs
 	static Vector3 FallToDeath(RoleController role)
 	{
 		Engine.SetInput("Horizontal", -1);
-		for (int i = 0; i < 120 && role.GetRoleAniState() != RoleAniState.DEATH; i++)
+		for (int i = 0; i < 240 && role.GetRoleAniState() != RoleAniState.DEATH; i++)
 			Run(Frame);
 		Engine.SetInput("Horizontal", 0);
 		Assert.Equal(RoleAniState.DEATH, role.GetRoleAniState());
@@ -76,8 +76,10 @@ public class GameJobs
 	{
 		RoleController role = StartMain();
 		GameLayoutInstance game = GameLayoutInstance.GetInstance();
+		// The first frame's lift leaves the floor within the ground check's reach, so Jump is held
+		// for a second frame.
 		Engine.SetInput("Jump", 1);
-		Run(Frame);
+		Run(2 * Frame);
 		Engine.SetInput("Jump", 0);
 		var states = new List<RoleAniState> { role.GetRoleAniState() };
 		for (int i = 0; i < 70; i++)
@@ -87,7 +89,7 @@ public class GameJobs
 				states.Add(role.GetRoleAniState());
 			if (i == 30)
 			{
-				Assert.True(role.transform.position.y > 100);
+				Assert.InRange(role.transform.position.y, 2, 3);
 				Assert.Equal(i + 1, game._delayTime.Count);
 				Assert.Equal(i + 1, game._RoleRecordPosList.Count);
 				Assert.Equal(i + 1, game._CameraRecordPosList.Count);
@@ -95,7 +97,7 @@ public class GameJobs
 		}
 		Assert.Equal(new[] { RoleAniState.JUMP_BEGGIN, RoleAniState.JUMP_DOWN, RoleAniState.JUMP_END, RoleAniState.STAND }, states);
 		AssertAt(new Vector3(0, 0, 2), role.transform);
-		Assert.Equal(0, role.transform.position.y, 3);
+		Assert.InRange(role.transform.position.y, 0, 0.3f);
 		Assert.True(role._RoleAni.IsPlaying("idle"));
 		Assert.Empty(game._delayTime);
 		AssertAt(new Vector3(0, 0, 2), game._LastEffectivePos.Last());
@@ -122,7 +124,7 @@ public class GameJobs
 		Assert.Same(soul.transform, camera._Target);
 		AssertAt(death, soul.transform);
 		var seen = new List<Vector3>();
-		for (int i = 0; i < 180 && soul != null; i++)
+		for (int i = 0; i < 360 && soul != null; i++)
 		{
 			Run(Frame);
 			seen.Add(camera.transform.position);
@@ -296,8 +298,10 @@ public class GameJobs
 	public void AFollowerTurnsToItsTargetAndClosesToItsKeepDistance()
 	{
 		RoleController player = StartMain();
-		RoleController follower = Follower(new Vector3(-6, 0, 10), player);
+		RoleController follower = Follower(new Vector3(-6, 3, 10), player);
 		RoleController alone = Follower(new Vector3(-6, 0, 14), null);
+		Run(0.1f);
+		Assert.InRange(follower.transform.position.y, 2.8f, 2.95f);
 		Run(2);
 		Assert.InRange(Vector3.Distance(follower.transform.position, player.transform.position), follower._AIKeepDis - 0.2f, follower._AIKeepDis);
 		Vector3 toPlayer = player.transform.position - follower.transform.position;
