@@ -31,7 +31,7 @@ public class GameLayoutInstance : MonoBehaviour {
 	public List<float> _delayTime = new List<float>();
 
 	Vector3 _SoulStartPos = Vector3.zero;
-	Vector3 _SoulStartPos1 = Vector3.zero;
+	Vector3 _SoulPos = Vector3.zero;
 	Transform _SoulEffect;
 	bool _IsPlayback;
 	int _PlaybackIndex;
@@ -119,7 +119,7 @@ public class GameLayoutInstance : MonoBehaviour {
 		GameObject go = (GameObject)Instantiate(Resources.Load("Prefab/Effects/Soul"));
 		go.transform.position = pos;
 		_SoulStartPos = pos;
-		_SoulStartPos1 = _SoulStartPos;
+		_SoulPos = _SoulStartPos;
 		_SoulEffect = go.transform;
 		CameraController.GetInstance()._Target = go.transform;
 		_IsPlayback = true;
@@ -134,8 +134,8 @@ public class GameLayoutInstance : MonoBehaviour {
 		if (_IsPlayback) {
 			// Rising at 10 units/s, the soul passes 25 units after about 2.5 s, and only then does
 			// replay begin.
-			_SoulStartPos1.y += Time.deltaTime * 10;
-			_SoulEffect.position = _SoulStartPos1;
+			_SoulPos.y += Time.deltaTime * 10;
+			_SoulEffect.position = _SoulPos;
 			if(Vector3.Distance(_SoulEffect.position, _SoulStartPos) > 25)
 			{
 				_temTime += Time.deltaTime;
