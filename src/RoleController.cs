@@ -75,12 +75,12 @@ public class RoleController : MonoBehaviour
     GameObject _SoulBoxEffect;
     GameObject _SoulBox;
 
-    private Vector3 AltarPos0 = Vector3.zero;
-    private Vector3 AltarPos1 = Vector3.zero;
+    private Vector3 AltarPos = Vector3.zero;
+    private Vector3 AltarStartPos = Vector3.zero;
     private bool isAltar = false;
     private bool isMoveAltarObj = false;
     private int AltarType = 0;
-    private float altatDis = 0;
+    private float altarDis = 0;
 
     Vector3 lastAngle;
     private bool _isChangeForCube = false;
@@ -167,11 +167,11 @@ public class RoleController : MonoBehaviour
         // so the object stays still while the worship animation begins.
         if (isAltar && isMoveAltarObj)
         {
-            // Raises the tracked position 8 units per second; once it has risen past altatDis from
-            // its start the object is snapped to its end spot and the move stops. With altatDis 35
+            // Raises the tracked position 8 units per second; once it has risen past altarDis from
+            // its start the object is snapped to its end spot and the move stops. With altarDis 35
             // that is about 4.4 seconds.
-            AltarPos0.y += (Time.deltaTime * 8);
-            if (Vector3.Distance(AltarPos0, AltarPos1) > altatDis)
+            AltarPos.y += (Time.deltaTime * 8);
+            if (Vector3.Distance(AltarPos, AltarStartPos) > altarDis)
             {
                 switch (AltarType)
                 {
@@ -188,9 +188,9 @@ public class RoleController : MonoBehaviour
             {
                 switch (AltarType)
                 {
-                    case 0: GameLayoutInstance.GetInstance()._AltarObj.position = AltarPos0; break;
-                    case 1: GameLayoutInstance.GetInstance()._door1.position = AltarPos0; break;
-                    case 2: GameLayoutInstance.GetInstance()._door2.position = AltarPos0; break;
+                    case 0: GameLayoutInstance.GetInstance()._AltarObj.position = AltarPos; break;
+                    case 1: GameLayoutInstance.GetInstance()._door1.position = AltarPos; break;
+                    case 2: GameLayoutInstance.GetInstance()._door2.position = AltarPos; break;
                 }
             }
 
@@ -715,7 +715,7 @@ public class RoleController : MonoBehaviour
                     GameObject _Effect = (GameObject)GameObject.Instantiate(Resources.Load("Prefab/Effects/CollectSouls"));
                     _Effect.transform.position = other.transform.position;
                     Destroy(other.gameObject);
-                    StartCoroutine(waitDestroy1(_Effect, 1));
+                    StartCoroutine(waitDestroyEffect(_Effect, 1));
                     break;
                 }
             case "BrokenBridge":
@@ -726,10 +726,10 @@ public class RoleController : MonoBehaviour
                 }
             case "Altar":
                 {
-                    // Both points start at the altar's position; only AltarPos0 rises, so the
+                    // Both points start at the altar's position; only AltarPos rises, so the
                     // distance between them is how far it has climbed.
-                    AltarPos0 = GameLayoutInstance.GetInstance()._AltarObj.position;
-                    AltarPos1 = AltarPos0;
+                    AltarPos = GameLayoutInstance.GetInstance()._AltarObj.position;
+                    AltarStartPos = AltarPos;
                     isAltar = true;
                     _IsControll = false;
                     SetRoleAni(RoleAniState.WARSHOP);
@@ -743,7 +743,7 @@ public class RoleController : MonoBehaviour
                             s_altarUP.Play();
                         }
                         AltarType = 0;
-                        altatDis = 35;
+                        altarDis = 35;
                         // The trigger is removed so it cannot fire a second time.
                         Destroy(other.gameObject);
                         GameLayoutInstance.GetInstance().SetBackGroundMusic2();
@@ -756,7 +756,7 @@ public class RoleController : MonoBehaviour
                         {
                             s_doorOpen.Play();
                         }
-                        altatDis = 20;
+                        altarDis = 20;
                         // Only the exact name doorTrigger1 picks door 1; any other doorTrigger
                         // name picks door 2.
                         AltarType = other.gameObject.name == "doorTrigger1" ? 1 : 2;
@@ -805,7 +805,7 @@ public class RoleController : MonoBehaviour
         Destroy(_SoulBoxEffect);
     }
 
-    IEnumerator waitDestroy1(GameObject go, float time)
+    IEnumerator waitDestroyEffect(GameObject go, float time)
     {
         yield return new WaitForSeconds(time);
         Destroy(go.gameObject);
