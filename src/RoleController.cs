@@ -109,7 +109,6 @@ public class RoleController : MonoBehaviour
 
         initialAudio();
     }
-    private static Dictionary<string, int> _lookup;
 
     private void initialAudio()
     {
