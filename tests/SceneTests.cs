@@ -2,10 +2,10 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
-using static EngineJobs;
+using static ScriptTests;
 
-/// <summary>The jobs that live in the example's scenes, and the rules they rest on.</summary>
-public class GameJobs
+/// <summary>The scripts in the example's scenes, and the rules they rest on.</summary>
+public class SceneTests
 {
 	const float Frame = 1 / 60f;
 

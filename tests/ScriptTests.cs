@@ -6,8 +6,8 @@ using Xunit;
 // The engine's state is static: one test at a time, each from a cleared scene.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>Jobs 9, 10, 13 and 14: scripts on objects of their own, run through the frames.</summary>
-public class EngineJobs
+/// <summary>Scripts on objects of their own, run through the frames.</summary>
+public class ScriptTests
 {
 	internal static void Run(float seconds)
 	{
